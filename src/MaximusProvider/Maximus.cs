@@ -52,6 +52,10 @@ namespace MaximusCOMLib
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         new System.Collections.IEnumerator GetEnumerator();
     }
+    [ComImport, Guid("4329D99C-5AA3-425F-A336-4853D2760DDC"), CoClass(typeof(KeyClass))]
+    public interface Key : IKey
+    {
+    }
     [ComImport, ClassInterface(ClassInterfaceType.None), Guid("81E9BACF-6837-46A6-9518-7638FD25BEFC")]
     public class KeyClass : IKey, Key
     {
@@ -63,6 +67,10 @@ namespace MaximusCOMLib
         extern public virtual void WriteImageFromHbitmapAndDeleteObject([In, ComAliasName("stdole.OLE_HANDLE")] int hbitmap);
         [DispId(4), MethodImpl(MethodImplOptions.InternalCall)]
         extern public virtual void WriteIPictureDisp([In, MarshalAs(UnmanagedType.Interface), ComAliasName("stdole.IPictureDisp")] IPictureDisp picture);
+    }
+    [ComImport, Guid("F8794524-F539-4E4E-BFA0-ABF4CCDB5F69"), CoClass(typeof(KeyboardClass))]
+    public interface Keyboard : IKeyboard, _IKeyboardEvents_Event
+    {
     }
     [ComImport, ClassInterface(ClassInterfaceType.None), ComSourceInterfaces("MaximusCOMLib._IKeyboardEvents\0\0"), Guid("52DE5D86-F097-4560-9E5F-4276C0121184"), TypeLibType(TypeLibTypeFlags.FCanCreate)]
     public class KeyboardClass : IKeyboard, Keyboard, _IKeyboardEvents_Event
@@ -91,6 +99,14 @@ namespace MaximusCOMLib
         extern public virtual void WriteSleepModeDelay([In] uint delay);
         [DispId(17), MethodImpl(MethodImplOptions.InternalCall)]
         extern public virtual void WriteBrightness([In] uint brightness, [In] bool auto_mode);
+        public virtual extern event _IKeyboardEvents_OnConnectEventHandler OnConnect;
+        public virtual extern event _IKeyboardEvents_OnDisconnectEventHandler OnDisconnect;
+        public virtual extern event _IKeyboardEvents_OnKeyUpEventHandler OnKeyUp;
+        public virtual extern event _IKeyboardEvents_OnKeyDownEventHandler OnKeyDown;
+    }
+    [ComImport, Guid("7FA0F16C-502F-4600-A471-45662B5E2841"), CoClass(typeof(KeysClass))]
+    public interface Keys : IKeys
+    {
     }
     [ComImport, ClassInterface(ClassInterfaceType.None), Guid("00693FEE-AAFD-46E1-87A3-232E9F7EBF94")]
     public class KeysClass : IKeys, Keys, System.Collections.IEnumerable
@@ -128,6 +144,14 @@ namespace MaximusCOMLib
     public delegate void _IKeyboardEvents_OnKeyUpEventHandler([In] uint key_index);
     [ComVisible(false)]
     public delegate void _IKeyboardEvents_OnKeyDownEventHandler([In] uint key_index);
+    [ComEventInterface(typeof(_IKeyboardEvents), typeof(_IKeyboardEvents_EventProvider)), ComVisible(false), TypeLibType(TypeLibTypeFlags.FHidden)]
+    public interface _IKeyboardEvents_Event
+    {
+        event _IKeyboardEvents_OnConnectEventHandler OnConnect;
+        event _IKeyboardEvents_OnDisconnectEventHandler OnDisconnect;
+        event _IKeyboardEvents_OnKeyUpEventHandler OnKeyUp;
+        event _IKeyboardEvents_OnKeyDownEventHandler OnKeyDown;
+    }
     [ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FHidden)]
     public sealed class _IKeyboardEvents_SinkHelper : _IKeyboardEvents
     {
