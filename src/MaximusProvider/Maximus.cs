@@ -205,24 +205,7 @@ namespace MaximusCOMLib
         private void Init()
         {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint pICP = null;
-            Guid eventsGuid = new Guid(new byte[] {
-                0x1d,
-                0xb1,
-                0xb0,
-                0x8d,
-                240,
-                0xb5,
-                190,
-                0x4e,
-                0xb7,
-                0x44,
-                0x88,
-                0xc7,
-                0x40,
-                0x5e,
-                0x56,
-                0x47
-            });
+            Guid eventsGuid = typeof(_IKeyboardEvents).GUID;
             this.m_ConnectionPointContainer.FindConnectionPoint(ref eventsGuid, out pICP);
             this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint) pICP;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
