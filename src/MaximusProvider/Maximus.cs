@@ -204,10 +204,8 @@ namespace MaximusCOMLib
         private System.Runtime.InteropServices.ComTypes.IConnectionPoint m_ConnectionPoint;
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pICP = null;
             Guid eventsGuid = typeof(_IKeyboardEvents).GUID;
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref eventsGuid, out pICP);
-            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint) pICP;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref eventsGuid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         public event _IKeyboardEvents_OnConnectEventHandler OnConnect
