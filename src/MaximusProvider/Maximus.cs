@@ -220,9 +220,7 @@ namespace MaximusCOMLib
                         this.Init();
                     }
                     _IKeyboardEvents_SinkHelper helper = new _IKeyboardEvents_SinkHelper();
-                    int i = 0;
-                    this.m_ConnectionPoint.Advise(helper, out i);
-                    helper.m_dwCookie = i;
+                    this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                     helper.m_OnConnectDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
@@ -275,9 +273,7 @@ namespace MaximusCOMLib
                         this.Init();
                     }
                     _IKeyboardEvents_SinkHelper helper = new _IKeyboardEvents_SinkHelper();
-                    int i = 0;
-                    this.m_ConnectionPoint.Advise(helper, out i);
-                    helper.m_dwCookie = i;
+                    this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                     helper.m_OnDisconnectDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
@@ -330,9 +326,7 @@ namespace MaximusCOMLib
                         this.Init();
                     }
                     _IKeyboardEvents_SinkHelper helper = new _IKeyboardEvents_SinkHelper();
-                    int i = 0;
-                    this.m_ConnectionPoint.Advise(helper, out i);
-                    helper.m_dwCookie = i;
+                    this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                     helper.m_OnKeyUpDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
@@ -385,9 +379,7 @@ namespace MaximusCOMLib
                         this.Init();
                     }
                     _IKeyboardEvents_SinkHelper helper = new _IKeyboardEvents_SinkHelper();
-                    int i = 0;
-                    this.m_ConnectionPoint.Advise(helper, out i);
-                    helper.m_dwCookie = i;
+                    this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                     helper.m_OnKeyDownDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
